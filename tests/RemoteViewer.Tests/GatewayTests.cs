@@ -61,7 +61,7 @@ public class GatewayTests
         Assert.Equal("left " + viewer.Id, host.Next());
         Assert.False(viewer.Channel.SendRaw(new byte[] { 4 }));
         Assert.Empty(stranger.Frames);
-        Assert.Equal(1, stranger.Events.Count);   // its own welcome only
+        Assert.Single(stranger.Events);   // its own welcome only
         host.Channel.Dispose();
         stranger.Channel.Dispose();
     }

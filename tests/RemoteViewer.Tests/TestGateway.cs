@@ -24,7 +24,7 @@ internal sealed class TestGateway : IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
-        await _app.StopAsync();
+        await _app.StopAsync(new CancellationToken(canceled: true));   // drop the sockets still open
         await _app.DisposeAsync();
     }
 }

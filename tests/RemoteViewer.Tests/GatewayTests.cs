@@ -40,7 +40,8 @@ public class GatewayTests
         var stranger = new Peer(gw.WsUrl, "home", "viewer", "other");
         Assert.True(await viewer.Channel.ConnectAsync());
         Assert.True(await stranger.Channel.ConnectAsync());
-        Assert.Equal("welcome " + viewer.Id, viewer.Next());
+        string welcome = viewer.Next();
+        Assert.Equal("welcome " + viewer.Id, welcome);
         Assert.Equal($"joined {host.Id} host PC1", viewer.Next());
         Assert.Equal(1, viewer.Channel.PeersAtJoin);
         Assert.Equal($"joined {viewer.Id} viewer phone", host.Next());

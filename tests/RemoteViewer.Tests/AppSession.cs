@@ -41,6 +41,17 @@ internal sealed class AppSession : IAsyncDisposable
 
     public static async Task<AppSession> StartAsync() => new(await TestGateway.StartAsync());
 
+    /// <summary>A host PC1 in the room office, and the app viewing it.</summary>
+    public TestHost? Host { get; private set; }
+
+    public static async Task<AppSession> ViewingAsync()
+    {
+        var app = await StartAsync();
+        app.Host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
+        await app.ConnectAsync(app.Host);
+        return app;
+    }
+
     /// <summary>Lists the hosts of the groups and connects to <paramref name="host"/> with its password.</summary>
     public async Task ConnectAsync(TestHost host, string groups = "office")
     {
@@ -70,6 +81,7 @@ internal sealed class AppSession : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         Window.Close();
+        Host?.Dispose();
         await Gateway.DisposeAsync();
     }
 }

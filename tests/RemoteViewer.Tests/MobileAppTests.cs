@@ -131,9 +131,8 @@ public class MobileAppTests
     [AvaloniaFact]
     public async Task Jpeg_and_delta_in_best_and_h264_in_auto_reach_the_screen_with_the_cursor()
     {
-        await using var app = await AppSession.StartAsync();
-        using var host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
-        await app.ConnectAsync(host);
+        await using var app = await AppSession.ViewingAsync();
+        var host = app.Host!;
         var vm = app.Vm;
 
         vm.ToggleQualityCommand.Execute(null);
@@ -170,9 +169,8 @@ public class MobileAppTests
     [AvaloniaFact]
     public async Task Tap_long_press_and_drag_send_mouse_input_and_a_pinch_zooms_without_sending()
     {
-        await using var app = await AppSession.StartAsync();
-        using var host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
-        await app.ConnectAsync(host);
+        await using var app = await AppSession.ViewingAsync();
+        var host = app.Host!;
         host.Send("JPEG", Jpeg(400, 300, SKColors.Gray));
         await AppSession.Until(() => app.Vm.RemoteScreen != null);
         var w = app.Window;
@@ -213,9 +211,8 @@ public class MobileAppTests
     [AvaloniaFact]
     public async Task Soft_keyboard_text_composes_hangul_and_sends_backspace_enter_and_the_wheel()
     {
-        await using var app = await AppSession.StartAsync();
-        using var host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
-        await app.ConnectAsync(host);
+        await using var app = await AppSession.ViewingAsync();
+        var host = app.Host!;
         var w = app.Window;
 
         Click(app.View, "키보드");
@@ -238,9 +235,8 @@ public class MobileAppTests
     {
         string audioOut = System.IO.Path.Combine(TestProfile.ConfigHome, "audio.raw");
         Environment.SetEnvironmentVariable("RV_AUDIO_OUT", audioOut);
-        await using var app = await AppSession.StartAsync();
-        using var host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
-        await app.ConnectAsync(host);
+        await using var app = await AppSession.ViewingAsync();
+        var host = app.Host!;
         var vm = app.Vm;
 
         var pcm = new byte[48000 / 50 * 4];
@@ -264,9 +260,8 @@ public class MobileAppTests
     [AvaloniaFact]
     public async Task The_host_saying_bye_or_leaving_ends_the_session()
     {
-        await using var app = await AppSession.StartAsync();
-        using var host = await TestHost.JoinAsync(app.Gateway, "office", "PC1");
-        await app.ConnectAsync(host);
+        await using var app = await AppSession.ViewingAsync();
+        var host = app.Host!;
         var vm = app.Vm;
         host.Send("BYE", "");
         await AppSession.Until(() => !vm.IsViewing);

@@ -14,11 +14,9 @@ namespace Java.Nio
         internal ByteBuffer(byte[] data) { _data = data; _limit = data.Length; }
 
         internal byte[] Array => _data;
-        public int Capacity() => _data.Length;
         public int Remaining() => _limit - _position;
         public ByteBuffer Clear() { _position = 0; _limit = _data.Length; return this; }
         public ByteBuffer Position(int newPosition) { _position = newPosition; return this; }
-        public ByteBuffer Limit(int newLimit) { _limit = newLimit; return this; }
 
         public ByteBuffer Put(byte[] src)
         {

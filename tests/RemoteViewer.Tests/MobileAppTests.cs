@@ -58,9 +58,8 @@ public class MobileAppTests
     {
         await using var app = await AppSession.StartAsync();
         var vm = app.Vm;
-        vm.Introducer = "";
-        await vm.RegisterCommand.ExecuteAsync(null);
-        Assert.Equal("서버 주소를 입력하세요.", vm.Status);
+        // Opening the app searches on the default gateway, which can't be reached here.
+        await AppSession.Until(() => vm.Status == $"서버({DiscoveryConfig.GatewayWsUrl})에 연결할 수 없습니다.");
         vm.Introducer = app.Server;
         vm.Group = " , ";
         await vm.RegisterCommand.ExecuteAsync(null);
@@ -79,10 +78,19 @@ public class MobileAppTests
         using var pc2 = await TestHost.JoinAsync(app.Gateway, "home", "PC2");
         using var viewer = new WsPeerChannel(app.Gateway.WsUrl, "office", "viewer", "phone");
         Assert.True(await viewer.ConnectAsync());
+        // A search stuck connecting, replaced by a good one, changes nothing when it fails.
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        vm.Introducer = $"127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}";
+        var stuck = vm.RegisterCommand.ExecuteAsync(null);
+        Assert.True(vm.RegisterCommand.CanExecute(null));   // 호스트 새로고침 stays enabled
         vm.Introducer = app.Server;
         vm.Group = "office, home";
         await vm.RegisterCommand.ExecuteAsync(null);
+        await stuck;
+        silent.Stop();
         await AppSession.Until(() => vm.Hosts.Count == 2);
+        Assert.Equal("서버에 연결됨 — 그룹: office, home", vm.Status);
         Assert.Equal(new[] { "PC1 (office)", "PC2 (home)" }, vm.Hosts.OrderBy(h => h));
         Assert.Equal(new[] { "전체", "office", "home" }, vm.Groups);
         Assert.True(vm.HasGroups && vm.HasHosts);

@@ -35,6 +35,7 @@ public partial class MainViewModel : ObservableObject
     private IVideoDecoder? _decoder;
     private IAudioPlayback? _audio;
     private bool _best;
+    private int _search;                  // 가장 최근 검색의 번호. 이전 검색의 늦은 결과는 버린다.
 
     [ObservableProperty] private string _introducer = "";
     [ObservableProperty] private string _group = "default";
@@ -58,16 +59,20 @@ public partial class MainViewModel : ObservableObject
     public bool HasGroups => Groups.Count > 2;
     public string AvailableHosts => $"사용 가능한 호스트 ({Hosts.Count})";
 
+    /// <summary>앱이 열리면 호스트 새로고침과 같은 검색을 한 번 시작한다.</summary>
+    public MainViewModel() => RegisterCommand.Execute(null);
+
     partial void OnSelectedGroupFilterChanged(string value) => RefreshHosts();
 
-    [RelayCommand]
+    [RelayCommand(AllowConcurrentExecutions = true)]
     private async Task Register()
     {
         string server = (Introducer ?? "").Trim();
         var groups = (Group ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
             .Distinct().ToList();
-        if (server.Length == 0) { Status = "서버 주소를 입력하세요."; return; }
         if (groups.Count == 0) { Status = "그룹을 입력하세요."; return; }
+        string url = server.Length == 0 ? DiscoveryConfig.GatewayWsUrl : $"ws://{server}/ws";
+        int search = ++_search;
 
         EndSession(null);
         CloseChannels();
@@ -81,17 +86,19 @@ public partial class MainViewModel : ObservableObject
 
         foreach (var g in groups)
         {
-            var ch = new WsPeerChannel($"ws://{server}/ws", g, "viewer");
+            var ch = new WsPeerChannel(url, g, "viewer");
             ch.Welcome += id => Dispatcher.UIThread.Post(() => _selfIds[ch] = id);
             ch.PeerJoined += (id, role, name) => Dispatcher.UIThread.Post(() => OnPeerJoined(ch, g, id, role, name));
             ch.PeerLeft += id => Dispatcher.UIThread.Post(() => OnPeerLeft(ch, id));
             ch.FrameReceived += (id, frame) => Dispatcher.UIThread.Post(() => OnFrame(ch, id, frame));
             ch.Closed += () => Dispatcher.UIThread.Post(() => OnChannelClosed(ch));
             _channels.Add(ch);
-            if (!await ch.ConnectAsync())
+            bool connected = await ch.ConnectAsync();
+            if (search != _search) return;   // 새 검색이 이 검색을 대신했다
+            if (!connected)
             {
                 CloseChannels();
-                Status = $"서버({server})에 연결할 수 없습니다.";
+                Status = $"서버({(server.Length == 0 ? url : server)})에 연결할 수 없습니다.";
                 return;
             }
         }

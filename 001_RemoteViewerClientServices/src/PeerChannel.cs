@@ -15,10 +15,10 @@ public sealed class PeerChannel
     {
         _socket = socket;
         try { _socket.SendTimeout = SendTimeoutMs; } catch { }
-        // Receiving starts in the constructor, so handlers attached afterwards may miss the
-        // earliest frames.
-        _ = Task.Run(ReceiveLoop);
     }
+
+    /// <summary>Starts receiving; attach FrameReceived and Closed first, so no frame or close is missed.</summary>
+    public void Start() => _ = Task.Run(ReceiveLoop);
 
     public bool SendRaw(byte[] frame)
     {

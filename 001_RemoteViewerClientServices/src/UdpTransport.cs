@@ -434,8 +434,11 @@ internal sealed class UdpTransport : IDisposable
                 // are removed silently, and only unfinished ones count as lost.
                 if (kv.Value.First > cutoff || !_pending.TryRemove(kv.Key, out var p)) continue;
                 // A message that never completed in time is lost; the fragments
-                // that did arrive are dropped with it.
-                if (!p.Done)
+                // that did arrive are dropped with it. Done is read and set under the entry's lock,
+                // so a last fragment arriving now cannot deliver a message counted as lost.
+                bool done;
+                lock (p) { done = p.Done; p.Done = true; }
+                if (!done)
                 {
                     Interlocked.Increment(ref MessagesLost);
                     Interlocked.Add(ref PacketsDropped, p.Have);

@@ -130,9 +130,9 @@ public sealed class WsPeerChannel : IDisposable
                 if (sent) continue;
                 var waitHi = _outHi.Reader.WaitToReadAsync(_cts.Token);
                 var waitOut = _out.Reader.WaitToReadAsync(_cts.Token);
-                // Waits until either lane has data; cancellation from Close surfaces as
-                // OperationCanceledException and ends the loop.
-                await Task.WhenAny(waitHi.AsTask(), waitOut.AsTask()).ConfigureAwait(false);
+                // Waits until either lane has data; awaiting the finished wait itself makes
+                // cancellation from Close surface as OperationCanceledException and end the loop.
+                await await Task.WhenAny(waitHi.AsTask(), waitOut.AsTask()).ConfigureAwait(false);
             }
         }
         catch (OperationCanceledException) { }

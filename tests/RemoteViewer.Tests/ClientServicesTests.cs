@@ -125,13 +125,15 @@ public class ClientServicesTests
         var got = new BlockingCollection<byte[]>();
         var closed = new ManualResetEventSlim();
         var rx = new PeerChannel(b);
-        rx.FrameReceived += got.Add;
-        rx.Closed += closed.Set;
         var tx = new PeerChannel(a);
 
         byte[] frame = new ScreenImageDataMessage { sMessage = "KEY", bData = "a"u8.ToArray() }.GetBytes();
         byte[] big = new ScreenImageDataMessage { sMessage = "JPEG", bData = new byte[200_000] }.GetBytes();
         Assert.True(tx.SendRaw(frame));
+        Thread.Sleep(200);   // the first frame is there before anyone listens
+        rx.FrameReceived += got.Add;
+        rx.Closed += closed.Set;
+        rx.Start();
         Assert.True(tx.SendRaw(big));
         Assert.True(got.TryTake(out var f1, 5000));
         Assert.Equal(frame, f1);

@@ -65,6 +65,11 @@ public class GatewayTests
         Assert.Single(stranger.Events);   // its own welcome only
         host.Channel.Dispose();
         stranger.Channel.Dispose();
+
+        // The closed viewer's send loop has ended: it keeps no core busy.
+        var cpu = System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime;
+        Thread.Sleep(500);
+        Assert.True(System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime - cpu < TimeSpan.FromMilliseconds(250));
     }
 
     [Fact]

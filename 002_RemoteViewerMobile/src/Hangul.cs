@@ -66,7 +66,8 @@ internal static class Hangul
             else if (Lead.IndexOf(c) >= 0)
             {
                 if (lead == '\0' && vowel == '\0') lead = c;
-                else if (vowel == '\0') { Commit(); lead = c; }
+                // After a lone vowel the consonant starts a new syllable: a final needs an initial.
+                else if (vowel == '\0' || lead == '\0') { Commit(); lead = c; }
                 else if (tail == '\0')
                 {
                     // Using > 0 keeps ㄸ, ㅃ and ㅉ out, because they cannot be finals. They start a

@@ -229,9 +229,9 @@ public class MobileAppTests
         foreach (var unit in new[] { "ㅎ", "하", "한", "a" }) w.KeyTextInput(unit);
         w.KeyPress(Key.Back, RawInputModifiers.None, PhysicalKey.Backspace, null);
         w.KeyPress(Key.Enter, RawInputModifiers.None, PhysicalKey.Enter, null);
-        w.KeyTextInput("+");
+        foreach (var unit in new[] { "+", "+", "한", "하" }) w.KeyTextInput(unit);   // repeated, and a new syllable
         await host.ExpectAsync("TEXT ㅎ", "KEY {BACKSPACE}", "TEXT 하", "KEY {BACKSPACE}", "TEXT 한", "KEY a",
-            "KEY {BACKSPACE}", "KEY {ENTER}", "KEY {+}");
+            "KEY {BACKSPACE}", "KEY {ENTER}", "KEY {+}", "KEY {+}", "TEXT 한", "TEXT 하");
         Assert.Equal("", kb.Text);
 
         Click(app.View, "스크롤 ↓");

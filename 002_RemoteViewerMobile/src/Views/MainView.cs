@@ -519,21 +519,23 @@ public class MainView : UserControl
     }
 
     /// <summary>
-    /// <paramref name="cur"/>가 <paramref name="prev"/>의 연속(같은 글자의 조합 진행 또는 되돌림)인가?
-    /// 문자열이 서로의 앞부분이거나, 한글 자모로 분해했을 때 서로의 앞부분이면 연속으로 본다.
+    /// <paramref name="cur"/>가 <paramref name="prev"/>의 연속(같은 글자의 조합 진행)인가?
+    /// 문자열이 prev보다 길고 prev로 시작하거나, 한글 자모로 분해했을 때 그렇다면 연속으로 본다.
+    /// 같거나 짧은 단위(같은 글자를 다시 친 것, 앞 음절의 첫 자모로 시작하는 새 음절)는 새 입력이고,
+    /// 조합 중 되돌림은 Back 키로 온다(OnKbKeyDown).
     /// </summary>
     private static bool IsContinuation(string prev, string cur)
     {
         // 빈 단위는 연속 판단 대상 아님.
         if (prev.Length == 0 || cur.Length == 0) return false;
-        if (cur.StartsWith(prev, StringComparison.Ordinal) || prev.StartsWith(cur, StringComparison.Ordinal))
+        if (cur.Length > prev.Length && cur.StartsWith(prev, StringComparison.Ordinal))
             return true;
         // 두 단위를 자모로 펼쳐 비교한다.
         var e = Hangul.Decompose(prev);
         var n = Hangul.Decompose(cur);
         // Jamo comparison catches cases a plain prefix test misses, because a composed syllable
         // such as "가" does not start with "ㄱ" as a string.
-        return n.StartsWith(e, StringComparison.Ordinal) || e.StartsWith(n, StringComparison.Ordinal);
+        return n.Length > e.Length && n.StartsWith(e, StringComparison.Ordinal);
     }
 
     // shown → want 전환: 공통 앞부분은 남기고, 다른 뒷부분은 백스페이스로 지운 뒤 나머지를 보낸다.

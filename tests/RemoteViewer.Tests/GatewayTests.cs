@@ -3,6 +3,9 @@ using RemoteViewer.Client.Services;
 
 namespace RemoteViewer.Tests;
 
+// Runs alone, so the CPU reading at the end sees no other test's work.
+[CollectionDefinition(nameof(GatewayTests), DisableParallelization = true)]
+[Collection(nameof(GatewayTests))]
 public class GatewayTests
 {
     private sealed class Peer

@@ -106,8 +106,5 @@ internal static class NatProbe
         b[off + 3] = (byte)v;
     }
 
-    /// <summary>
-    /// Not used by the code shown here.
-    /// </summary>
     public sealed record Result(IPEndPoint Reflexive, string Server);
 }

@@ -44,7 +44,7 @@ public sealed class PeerCrypto
         Buffer.BlockCopy(_sendPrefix, 0, nonce, 0, 4);
         // Interlocked makes concurrent Encrypt calls get distinct counters and therefore distinct
         // nonces under one key.
-        BinaryPrimitivesWriteInt64(nonce, 4, Interlocked.Increment(ref _sendCounter));
+        BinaryPrimitives.WriteInt64LittleEndian(nonce.AsSpan(4), Interlocked.Increment(ref _sendCounter));
 
         var cipher = new byte[plaintext.Length];
         var tag = new byte[16];
@@ -85,9 +85,6 @@ public sealed class PeerCrypto
         }
         catch { return null; }
     }
-
-    private static void BinaryPrimitivesWriteInt64(byte[] b, int o, long v) =>
-        BinaryPrimitives.WriteInt64LittleEndian(b.AsSpan(o), v);
 
     // ---- self‑test ----
     public static string SelfTest()

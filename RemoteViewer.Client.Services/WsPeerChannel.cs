@@ -137,7 +137,7 @@ public sealed class WsPeerChannel : IDisposable
         }
         catch (OperationCanceledException) { }
         catch (Exception ex) { Log?.Invoke("[ws] send loop ended: " + ex.Message); }
-        finally { CloseInternal(); }
+        finally { Close(); }
     }
 
     private async Task ReceiveLoopAsync(ClientWebSocket ws)
@@ -186,7 +186,7 @@ public sealed class WsPeerChannel : IDisposable
         catch (OperationCanceledException) { }
         catch (WebSocketException ex) { Log?.Invoke("[ws] recv ended: " + ex.Message); }
         catch (Exception ex) { Log?.Invoke("[ws] recv error: " + ex.Message); }
-        finally { CloseInternal(); }
+        finally { Close(); }
     }
 
     private void HandleControl(string json)
@@ -266,7 +266,6 @@ public sealed class WsPeerChannel : IDisposable
         try { Closed?.Invoke(); } catch { }
     }
 
-    private void CloseInternal() => Close();
     public void Dispose()
     {
         Close();

@@ -31,7 +31,7 @@ public class MainView : UserControl
     private Polygon _cursorMarker = null!; // 원격 커서 표시(흰 화살표, 끝이 좌상단)
     private Canvas _cursorCanvas = null!;
     private bool _gestureActive; // 단일 터치 제스처 진행 중
-    private bool _started;       // 현재 누름이 드래그로 전환됨(좌버튼 누름 전송됨)
+    private bool _dragging;      // 현재 누름이 드래그로 전환됨(좌버튼 누름 전송됨)
     private bool _longPressFired; // 길게 누름(우클릭) 처리됨 — 이후 이동/뗌 무시
     private double _downFx, _downFy;
     private Avalonia.Point _downPoint;
@@ -94,7 +94,7 @@ public class MainView : UserControl
             converter: Avalonia.Data.Converters.BoolConverters.Not));
 
         // 비밀번호 인라인 프롬프트 — AwaitingPassword일 때만 노출.
-        var passwordLabel = new TextBlock { FontWeight = FontWeight.SemiBold, TextWrapping = global::Avalonia.Media.TextWrapping.Wrap };
+        var passwordLabel = new TextBlock { FontWeight = FontWeight.SemiBold, TextWrapping = TextWrapping.Wrap };
         passwordLabel.Bind(TextBlock.TextProperty,
             Bind(nameof(MainViewModel.SelectedHost), stringFormat: "{0}에 연결"));
         var passwordBox = new TextBox { Watermark = "비밀번호", PasswordChar = '•' };
@@ -191,8 +191,8 @@ public class MainView : UserControl
         _cursorMarker = new Polygon
         {
             Points = new Avalonia.Points { new(0, 0), new(0, 7), new(1.7, 5.4), new(2.9, 8), new(3.8, 7.5), new(2.6, 4.9), new(4.8, 4.8) },
-            Fill = global::Avalonia.Media.Brushes.White,
-            Stroke = global::Avalonia.Media.Brushes.Black,
+            Fill = Brushes.White,
+            Stroke = Brushes.Black,
             StrokeThickness = 0.6,
             IsHitTestVisible = false,
             IsVisible = false
@@ -229,7 +229,7 @@ public class MainView : UserControl
         var toolRow = new WrapPanel { Orientation = Avalonia.Layout.Orientation.Horizontal };
         var disconnectButton = ToolButton("연결 끊기", null, nameof(MainViewModel.DisconnectCommand));
         disconnectButton.Background = new SolidColorBrush(Color.FromArgb(0xE6, 0xC0, 0x2A, 0x2A));
-        disconnectButton.BorderBrush = global::Avalonia.Media.Brushes.Transparent;
+        disconnectButton.BorderBrush = Brushes.Transparent;
         toolRow.Children.Add(disconnectButton);
         toolRow.Children.Add(ToolButton("키보드", (_, _) =>
         {
@@ -239,9 +239,9 @@ public class MainView : UserControl
         }));
         toolRow.Children.Add(ToolButton("스크롤 ↑", (_, _) => Vm?.SendWheel(120)));
         toolRow.Children.Add(ToolButton("스크롤 ↓", (_, _) => Vm?.SendWheel(-120)));
-        var zoomButton = ToolButton("화질:자동", null, nameof(MainViewModel.ToggleQualityCommand));
-        zoomButton.Bind(ContentControl.ContentProperty, Bind(nameof(MainViewModel.QualityLabel)));
-        toolRow.Children.Add(zoomButton);
+        var qualityButton = ToolButton("화질:자동", null, nameof(MainViewModel.ToggleQualityCommand));
+        qualityButton.Bind(ContentControl.ContentProperty, Bind(nameof(MainViewModel.QualityLabel)));
+        toolRow.Children.Add(qualityButton);
         var toolOverlay = new Border
         {
             Background = new SolidColorBrush(Color.FromArgb(0xCC, 0x1E, 0x1E, 0x1E)),
@@ -251,7 +251,7 @@ public class MainView : UserControl
             Child = toolRow
         };
 
-        var viewPanel = new Grid { Background = global::Avalonia.Media.Brushes.Black };
+        var viewPanel = new Grid { Background = Brushes.Black };
         viewPanel.Children.Add(screenHost);
         viewPanel.Children.Add(_kb);
         viewPanel.Children.Add(toolOverlay);
@@ -336,7 +336,7 @@ public class MainView : UserControl
         // recorded so a second finger can still start a pinch.
         if (!TryMap(p, out var fx, out var fy)) return;
         _gestureActive = true;
-        _started = false; // 움직이면 드래그로 전환
+        _dragging = false; // 움직이면 드래그로 전환
         _longPressFired = false;
         _downFx = fx; _downFy = fy;
         _downPoint = p;
@@ -349,7 +349,7 @@ public class MainView : UserControl
             _longPressTimer?.Stop();
             // The tick can arrive after a drag started, after a pinch began, or after release.
             // These checks drop it in those cases.
-            if (!_gestureActive || _started || _pinching) return;
+            if (!_gestureActive || _dragging || _pinching) return;
             _longPressFired = true;
             // 길게 누름 = 우클릭(컨텍스트 메뉴) — 누름·뗌 한 쌍만(버튼을 붙잡아두지 않음).
             Vm?.SendPointerButton(_downFx, _downFy, 3, true);
@@ -369,11 +369,11 @@ public class MainView : UserControl
         }
         if (!_gestureActive || _longPressFired) return;
         var p = e.GetPosition(_screen);
-        if (!_started)
+        if (!_dragging)
         {
             // 거의 움직이지 않았으면(흔들림) 클릭 후보 유지, 임계값을 넘으면 좌버튼 드래그 시작.
             if (Dist(p, _downPoint) < DragThreshold) return;
-            _started = true;
+            _dragging = true;
             _longPressTimer?.Stop();
             // The button-down is sent at the original press point, not the current one, so the
             // remote drag starts where the finger touched.
@@ -400,7 +400,7 @@ public class MainView : UserControl
         _longPressTimer?.Stop();
         // After a long press the right click is already complete, so releasing sends nothing more.
         if (_longPressFired) return; // 우클릭은 이미 완료
-        if (_started)
+        if (_dragging)
         {
             // 드래그 끝 = 뗀 위치에서 좌버튼 뗌
             if (TryMap(e.GetPosition(_screen), out var ex, out var ey))
@@ -421,13 +421,13 @@ public class MainView : UserControl
         _longPressTimer?.Stop();
         // Releasing here stops a left button held from a drag from staying down on the remote
         // after the second finger lands.
-        if (_gestureActive && _started)
+        if (_gestureActive && _dragging)
         {
             // 이미 좌버튼 드래그 중이었다면 버튼이 눌린 채 남지 않도록 뗌을 보낸다.
             Vm?.SendPointerButton(_downFx, _downFy, 1, false);
         }
         _gestureActive = false;
-        _started = false;
+        _dragging = false;
         _pinching = true;
         // If two view coordinates are not available, the pinch flag stays set but the start values
         // are not updated. HandlePinch then runs with the previous start values.
@@ -531,11 +531,11 @@ public class MainView : UserControl
         if (cur.Length > prev.Length && cur.StartsWith(prev, StringComparison.Ordinal))
             return true;
         // 두 단위를 자모로 펼쳐 비교한다.
-        var e = Hangul.Decompose(prev);
-        var n = Hangul.Decompose(cur);
+        var prevJamo = Hangul.Decompose(prev);
+        var curJamo = Hangul.Decompose(cur);
         // Jamo comparison catches cases a plain prefix test misses, because a composed syllable
         // such as "가" does not start with "ㄱ" as a string.
-        return n.Length > e.Length && n.StartsWith(e, StringComparison.Ordinal);
+        return curJamo.Length > prevJamo.Length && curJamo.StartsWith(prevJamo, StringComparison.Ordinal);
     }
 
     // shown → want 전환: 공통 앞부분은 남기고, 다른 뒷부분은 백스페이스로 지운 뒤 나머지를 보낸다.
@@ -704,7 +704,7 @@ public class MainView : UserControl
         HorizontalAlignment? HorizontalAlignment = null, Avalonia.Thickness? Margin = null,
         TextAlignment? TextAlignment = null, string? Text = null, Action<Control, TextBlock>? Bind = null)
     {
-        var t = new TextBlock { FontSize = size, FontWeight = weight, TextWrapping = global::Avalonia.Media.TextWrapping.Wrap };
+        var t = new TextBlock { FontSize = size, FontWeight = weight, TextWrapping = TextWrapping.Wrap };
         if (brush != null) t.Foreground = brush;
         if (HorizontalAlignment != null) t.HorizontalAlignment = HorizontalAlignment.Value;
         if (Margin != null) t.Margin = Margin.Value;
@@ -716,37 +716,37 @@ public class MainView : UserControl
 
     private static Button PrimaryButton(string label, string commandPath)
     {
-        var be = new Button
+        var button = new Button
         {
             Content = label,
             HorizontalAlignment = HorizontalAlignment.Left,
             HorizontalContentAlignment = HorizontalAlignment.Center,
             Background = Accent,
-            Foreground = global::Avalonia.Media.Brushes.White,
+            Foreground = Brushes.White,
             BorderThickness = new Avalonia.Thickness(0),
             CornerRadius = new CornerRadius(10),
             Padding = new Avalonia.Thickness(14, 11),
             FontWeight = FontWeight.SemiBold
         };
-        be.Bind(Button.CommandProperty, Bind(commandPath));
-        return be;
+        button.Bind(Button.CommandProperty, Bind(commandPath));
+        return button;
     }
 
     private static Button SecondaryButton(string label, string commandPath)
     {
-        var be = new Button
+        var button = new Button
         {
             Content = label,
             HorizontalAlignment = HorizontalAlignment.Left,
             HorizontalContentAlignment = HorizontalAlignment.Center,
-            Background = global::Avalonia.Media.Brushes.Transparent,
+            Background = Brushes.Transparent,
             BorderBrush = Muted,
             BorderThickness = new Avalonia.Thickness(1),
             CornerRadius = new CornerRadius(10),
             Padding = new Avalonia.Thickness(14, 11)
         };
-        be.Bind(Button.CommandProperty, Bind(commandPath));
-        return be;
+        button.Bind(Button.CommandProperty, Bind(commandPath));
+        return button;
     }
 
     private static TextBox Field(string watermark, string path)
@@ -759,22 +759,22 @@ public class MainView : UserControl
     // 화면 보기 중 오버레이 — onClick 없이 command만 바인딩 가능
     private Button ToolButton(string label, EventHandler<RoutedEventArgs>? onClick, string? commandPath = null)
     {
-        var be = new Button
+        var button = new Button
         {
             Content = label,
             FontSize = 12,
             Padding = new Avalonia.Thickness(9, 4),
             Margin = new Avalonia.Thickness(2),
             MinHeight = 0,
-            Foreground = global::Avalonia.Media.Brushes.White,
+            Foreground = Brushes.White,
             Background = new SolidColorBrush(Color.FromArgb(0x3A, 0xFF, 0xFF, 0xFF)),
             BorderBrush = new SolidColorBrush(Color.FromArgb(0x80, 0xFF, 0xFF, 0xFF)),
             BorderThickness = new Avalonia.Thickness(1),
             CornerRadius = new CornerRadius(6),
             VerticalAlignment = VerticalAlignment.Center
         };
-        if (onClick != null) be.Click += onClick;
-        if (commandPath != null) be.Bind(Button.CommandProperty, Bind(commandPath));
-        return be;
+        if (onClick != null) button.Click += onClick;
+        if (commandPath != null) button.Bind(Button.CommandProperty, Bind(commandPath));
+        return button;
     }
 }
